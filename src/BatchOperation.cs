@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// 批量操作任务
+/// </summary>
+public class BatchOperation
+{
+    
+}
