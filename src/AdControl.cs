@@ -121,7 +121,7 @@ public class AdControl : MonoBehaviour
     /// <summary>
     /// 播放插页广告
     /// </summary>
-    public void ShowIntAd(string id, AndroidControl.Callback succ, AndroidControl.Callback fail)
+    public void ShowIntAd(string id, AndroidControl.Callback succ = null, AndroidControl.Callback fail = null)
     {
         Debug.Log("广告插页:" + id);
 
@@ -182,7 +182,7 @@ public class AdControl : MonoBehaviour
     /// <param name="complete"></param>
     /// <param name="close"></param>
     /// <param name="fail"></param>
-    public void ShowRwAd(string id, AndroidControl.Callback complete, AndroidControl.Callback close, AndroidControl.Callback fail)
+    public void ShowRwAd(string id, AndroidControl.Callback complete, AndroidControl.Callback close = null, AndroidControl.Callback fail = null)
     {
         Debug.Log("广告视频:" + id);
         ControlsBase<AndroidControl>.Instance.CallAndroidFunc4RW("showRwAd", id, complete, close, fail);

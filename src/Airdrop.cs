@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using TMPro;
-using UI;
 
 /// <summary>
 /// Sky gift button; it scales in when shown and restarts the start page drop timer when hidden.
@@ -87,7 +86,7 @@ public class Airdrop : MonoBehaviour
     }
     public void UpdateUI()
     {
-        float hb = GameData.Dynamic.RandomHB();
+        float hb = (float)GameData.Dynamic.RandomHB();
         // Floored at 0.01 so the shown and credited amount is never below one cent; unlike the
         // wheel, no rounding is applied.
         if (hb < 0.01f)

@@ -18,7 +18,7 @@ public class BoxOffLine : Box
     {
         base.OnStart();
         ComputeReward();
-        textReward.text = MathTool.ToFEString(numGold);
+        textReward.text = MathTool.ToFEString((float)numGold);
         btn2Reward.onClick.AddListener(Get2Reward);
         btn3Reward.onClick.AddListener(Get3Reward);
         // Grants the single reward immediately, so Get2Reward and Get3Reward add extra multiples

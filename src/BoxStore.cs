@@ -75,7 +75,7 @@ public class BoxStore : Box
         // The interstitial is skipped if a rewarded video was started during this visit.
         if (GameAwake.Instance.KeyAd && numWatchAD == 0)
         {
-            Vector2 value = AndroidControl.Instance.serversMessage["half_shop"];
+            UnityEngine.Vector2 value = AndroidControl.Instance.serversMessage["half_shop"];
             // Shows an ad at level x and then every y levels after it. With x=5 and y=3, that is
             // levels 5, 8, 11 and so on.
             if (GameData.Dynamic.Level >= value.x && (GameData.Dynamic.Level - value.x) % value.y == 0)
@@ -254,13 +254,13 @@ public class BoxStore : Box
 
         if (GameData.Dynamic.Gold < GetPrice( lv))
         {
-            SpawnPoolManager.Instance.GetEffTip().GetComponent<EffTip>().Show(EffTip.STR_FAIL, Vector3.zero, transform);
+            SpawnPoolManager.Instance.GetEffTip().GetComponent<EffTip>().Show(EffTip.STR_FAIL, UnityEngine.Vector3.zero, transform);
             return;
         }
         // Checks for gold before a free cell; the failure tip reflects the first check that fails.
         if (!GameData.Dynamic.HaveVacancyCell())
         {
-            SpawnPoolManager.Instance.GetEffTip().GetComponent<EffTip>().Show(EffTip.STR_FULL, Vector3.zero, transform);
+            SpawnPoolManager.Instance.GetEffTip().GetComponent<EffTip>().Show(EffTip.STR_FULL, UnityEngine.Vector3.zero, transform);
             return;
         }
 
@@ -281,7 +281,7 @@ public class BoxStore : Box
 
         if (!GameData.Dynamic.HaveVacancyCell())
         {
-            SpawnPoolManager.Instance.GetEffTip().GetComponent<EffTip>().Show(EffTip.STR_FULL, Vector3.zero, transform);
+            SpawnPoolManager.Instance.GetEffTip().GetComponent<EffTip>().Show(EffTip.STR_FULL, UnityEngine.Vector3.zero, transform);
             return;
         }
 
@@ -323,7 +323,7 @@ public class BoxStore : Box
     /// </summary>
     public void BuyCarOK(int lv,BigInteger price)
     {
-        SpawnPoolManager.Instance.GetEffTip().GetComponent<EffTip>().Show(EffTip.STR_SCU, Vector3.zero, transform);
+        SpawnPoolManager.Instance.GetEffTip().GetComponent<EffTip>().Show(EffTip.STR_SCU, UnityEngine.Vector3.zero, transform);
 
         GameData.Dynamic.BuyCar(GameData.Dynamic.GetVacancyCell(), lv, price);
         RefreshCarItem();

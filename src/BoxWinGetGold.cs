@@ -26,7 +26,7 @@ public class BoxWinGetGold : Box
             {
                 if (GameAwake.Instance.KeyAd)
                 {
-                    Vector2 win_point = AndroidControl.Instance.serversMessage["level_win"];
+                    UnityEngine.Vector2 win_point = AndroidControl.Instance.serversMessage["level_win"];
                     // Same every-y-levels-from-x rule as the shop interstitial.
                     if (GameData.Dynamic.Level >= win_point.x && (GameData.Dynamic.Level - win_point.x) % win_point.y == 0)
                     {

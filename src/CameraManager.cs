@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
-using FpsSceneSettings;
 using GameUtilitySpace;
 /// <summary>
 /// 相机的管理类

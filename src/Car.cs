@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Graphs.Utils;
-using Graphs.AdLib;
-using Managers;
 using UniRx;
 using UnityEngine;
 using Random = UnityEngine.Random;

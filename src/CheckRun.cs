@@ -2,8 +2,6 @@ using System;
 using Dordetro_Sketch.ADFunction.Scripts;
 using UnityEngine;
 using UniRx;
-using UniRx.Triggers;
-using UnityEngine.AI;
 
 public class CheckRun : MonoBehaviour
 {

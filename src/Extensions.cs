@@ -1,5 +1,6 @@
 using DG.Tweening;
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -86,6 +87,29 @@ public static class Extensions
             // slot 2.
             return randomNum/ 60;
         }
+    }
+
+    /// <summary>
+    /// 取值，没有这个键时返回默认值
+    /// </summary>
+    public static TValue TryGet<TKey, TValue>(this Dictionary<TKey, TValue> dic, TKey key) {
+        TValue value;
+        dic.TryGetValue(key, out value);
+        return value;
+    }
+
+    /// <summary>
+    /// 添加，已有这个键时替换
+    /// </summary>
+    public static void AddData<TKey, TValue>(this Dictionary<TKey, TValue> dic, TKey key, TValue value) {
+        dic[key] = value;
+    }
+
+    /// <summary>
+    /// 保留 digits 位小数，例如 1.236f.GetFloat(2) 得 1.24
+    /// </summary>
+    public static float GetFloat(this float value, int digits) {
+        return (float)Math.Round(value, digits);
     }
 
 }

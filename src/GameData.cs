@@ -331,6 +331,7 @@ public static class GameData
             {
                 level = value;
                 SaveGame.Save(STR_LEVEL, level);
+                GameShare_Data.Instance.PlayingLevel.Value = level;
             }
         }
         public static int Turn
@@ -771,6 +772,14 @@ public static class GameData
         }
 
         /// <summary>
+        /// 免费获得车辆（不扣金币）
+        /// </summary>
+        public static void BuyCar(int idx, int lv)
+        {
+            BuyCar(idx, lv, 0);
+        }
+
+        /// <summary>
         /// Red-packet amount rolled from a band chosen by the current HB total; it gets smaller as
         /// HB rises and is 0 below 66.66 or at 99.5 and above.
         /// </summary>
@@ -991,6 +1000,7 @@ public static class GameData
                 keyTaskUI                   = SaveGame.Load<bool>(STR_UM_TASK_UI,   true);
                 keySignUI                   = SaveGame.Load<bool>(STR_UM_SIGN_INU,   true);
                 keyDoubleReward             = SaveGame.Load<bool>(STR_UM_DOUBLE_REWARD,   true);
+                levelStart                  = SaveGame.Load<int>(STR_UM_LEVEL_START,0);
                 levelWin                    = SaveGame.Load<int>(STR_UM_LEVEL_WIN,0);
                 levelFail                   = SaveGame.Load<int>(STR_UM_LEVEL_FAIL,0);
                 levelRevive                 = SaveGame.Load<int>(STR_UM_REVIVE,0);

@@ -4,8 +4,6 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using DG.Tweening;
-using UI;
-using DamageNumbersPro;
 using Random = UnityEngine.Random;
 
 /// <summary>

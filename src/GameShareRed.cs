@@ -334,13 +334,13 @@ public class GameShareRed : IGameShareRed
     //获取红包
     float GetGameRedValue() //中心数的0.01-1之间随机,
     {
-        return Mathf.Clamp(GameData.Dynamic.RandomHB(), 0.01f, 1f);
+        return Mathf.Clamp((float)GameData.Dynamic.RandomHB(), 0.01f, 1f);
     }
 
     //获取中心数
     float GetCenterRedValue()
     {
-        return GameData.Dynamic.RandomHB_Center();
+        return (float)GameData.Dynamic.RandomHB_Center();
     }
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using UI;
 using UniRx;
 /// <summary>
 /// Box on a parking cell; indexCell is its slot in GameData.Dynamic.cells.
@@ -220,7 +219,7 @@ public class GiftBox : MonoBehaviour
     public void UpdateUI()
     {
 
-        hbNum = GameData.Dynamic.RandomHB();
+        hbNum = (float)GameData.Dynamic.RandomHB();
         if (hbNum < 0.01f)
             hbNum = 0.01f;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UniRx;
-using OfflineModule;
 using System.Collections.Generic;
 using System;
 using LitJson;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Numerics;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -122,6 +123,25 @@ public static class MathTool
             // Values from 10^48 up print in full with group separators.
             return num.ToString("N0");
         }
+    }
+
+    /// <summary>
+    /// 放置游戏 字母换算（BigInteger），与 float 版同样分段：1500 显示 "1.5k"
+    /// </summary>
+    /// <param name="num"></param>
+    /// <returns></returns>
+    public static string ToFEString(BigInteger num) {
+        string[] units = { "k", "M", "B", "T", "aa", "ab", "ac", "ad", "ae", "af", "ag", "ah", "ai", "aj", "ak" };
+        if (num < BigInteger.Pow(10, 3)) {
+            return num.ToString("N0");
+        }
+        for (int i = 0; i < units.Length; i++) {
+            // Band i ends at 10^(3i+6) - 1 and divides by 10^(3i+3).
+            if (num < BigInteger.Pow(10, 3 * i + 6)) {
+                return string.Format("{0:N1}" + units[i], (double)num / System.Math.Pow(10, 3 * i + 3));
+            }
+        }
+        return num.ToString("N0");
     }
 
     /// <summary>

@@ -11,6 +11,6 @@ public class ShareBonusSystemShowMgr
 
     public static bool IsShowReward_Merge(int carlv)
     {
-        return GameData.Static.tabShareBonusSystem.data[carlv-1].Level == 1;
+        return GameData.Static.tabShareBonusSystem.data[carlv-1].MergeCarLV == 1;
     }
 }

@@ -1,10 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Core.PathCore;
-using DG.Tweening.Plugins.Options;
 
 /// <summary>
 /// Prize wheel page. Turn counts finished spins toward the gift; the can children light up one per
@@ -236,7 +232,7 @@ public class TurntablePage : BasePanel
     public void UpdataUI()
     {
 
-        hbNum = GameData.Dynamic.RandomHB();
+        hbNum = (float)GameData.Dynamic.RandomHB();
         // Rounded to two decimals and floored at 0.01, so a roll of 0.004 still shows as 0.01.
         hbNum = System.Convert.ToSingle(System.Math.Round(hbNum, 2));
         if (hbNum < 0.01f)
@@ -259,7 +255,7 @@ public class TurntablePage : BasePanel
 
     public void SuperBagUpdataUI()
     {
-        hbNum = GameData.Dynamic.RandomHB();
+        hbNum = (float)GameData.Dynamic.RandomHB();
         // 四舍五入保留2位小数
         hbNum = System.Convert.ToSingle(System.Math.Round(hbNum, 2));
         if (hbNum < 0.01f)

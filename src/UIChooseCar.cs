@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class UIChooseCar : BasePanel
 {
-    public int index;
+    public int index { get { return chooseCarStage.index; } }
     public Text lvText;
     public Text nameText;
     public Text carControlText;

@@ -500,8 +500,7 @@ public class UIFP : BasePanel
         goMaskGuide.transform.SetSiblingIndex(btnStartGame.transform.parent.childCount - 1 - 4);
         parkingLot.transform.SetSiblingIndex(btnStartGame.transform.parent.childCount - 1 - 4);
         tfDragCarSeat.SetAsLastSibling();
-        // goImgHandBuyCar is not among the fields shown in this class.
-        goImgHandBuyCar.SetActive(false);
+        goImgHandBtnBuyCar.SetActive(false);
         goImgHandBlendCar.SetActive(true);
         goTextHandBlendCar.SetActive(true);
         goImgHandBlendCar.transform.position = parkingLot.cells[0].transform.position;

@@ -12,10 +12,10 @@ using DG.Tweening;
 public class UnlockCarPage : Box
 {
     /// <summary>
-    /// One-based car level set before the page opens; OnEnter indexes sprCars with lvCar-1, so 0 or
-    /// a value past the list throws.
+    /// One-based car level, the one UIParkingLot sets on UnlockCarNoHBPage before the unlock page
+    /// opens; OnEnter indexes sprCars with lvCar-1, so 0 or a value past the list throws.
     /// </summary>
-    public static int lvCar;
+    public static int lvCar => UnlockCarNoHBPage.lvCar;
 
     public bool keyWatchAD;
     public float secCountdown;
@@ -123,7 +123,7 @@ public class UnlockCarPage : Box
 
         // The rounded value is floored at 0.01 so a payout never shows as zero; e.g. 0.004 rounds
         // to 0 and becomes 0.01.
-        hbNum = GameData.Dynamic.RandomHB();
+        hbNum = (float)GameData.Dynamic.RandomHB();
         hbNum = (float)Math.Round(hbNum, 2);
 
 

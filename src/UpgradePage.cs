@@ -73,7 +73,7 @@ public class UpgradePage : Box
     {
         // Rounded to two places, then floored at 0.01, so the shown payout is never zero; e.g.
         // 0.003 becomes 0.01.
-        hbNum = GameData.Dynamic.RandomHB();
+        hbNum = (float)GameData.Dynamic.RandomHB();
 
         hbNum = (float)Math.Round(hbNum, 2);
 

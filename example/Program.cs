@@ -1,0 +1,23 @@
+using System;
+
+namespace Example
+{
+    /// <summary>
+    /// The start: builds the start scene, then reads one command a line (tap, drag, hold, release,
+    /// key, wait, show, quit) and prints what each does.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            GameScene.Build();
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                Console.WriteLine("> " + line.Trim());
+                Console.WriteLine(Player.Command(line));
+                if (UnityEngine.Application.quitRequested) break;
+            }
+        }
+    }
+}
