@@ -14,7 +14,7 @@ namespace Example
         static readonly string[] order =
         {
             "GameManager", "CameraManager", "CoroutineManager", "VoiceManager", "AdControl", "EffectManager",
-            "SpawnPoolManager", "ShareBonusSystemPanelMgr", "CarsModel", "Canvas", "UIRoot",
+            "SpawnPoolManager", "ShareBonusSystemPanelMgr", "CarsModel", "Canvas", "Coins_Flower", "UIRoot",
         };
 
         public static void Build(bool keyAd = false)

@@ -479,7 +479,7 @@ public static class GameData
             if (cells[0] != 0) return;
 
             cells[0] = 1;
-            
+            SaveCells();
         }
 
         /// <summary>

@@ -131,7 +131,7 @@ namespace DG.Tweening
     {
         static readonly List<Tween> live = new List<Tween>();
 
-        static TweenManager() { EngineLoop.Tweens += Tick; }
+        static TweenManager() { EngineLoop.Tweens += Tick; EngineLoop.Cleared += live.Clear; }
 
         internal static void Add(Tween t) => live.Add(t);
 

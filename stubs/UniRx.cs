@@ -138,6 +138,7 @@ namespace UniRx
         static FrameTimer()
         {
             EngineLoop.Timers += Tick;
+            EngineLoop.Cleared += active.Clear;
         }
 
         readonly Kind kind;

@@ -542,7 +542,7 @@ namespace UnityEngine
     /// </summary>
     public static class EngineLoop
     {
-        public static event Action Tweens, Timers, Physics;
+        public static event Action Tweens, Timers, Physics, Cleared;
         public static float step = 1f / 30f;
         internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -586,6 +586,7 @@ namespace UnityEngine
             sceneObjects.Clear(); behaviours.Clear(); pendingDestroy.Clear(); invokes.Clear();
             Time.Reset();
             Input.EndFrame();
+            Cleared?.Invoke();
         }
 
         internal static void Schedule(float delay, bool unscaled, Action action) =>
