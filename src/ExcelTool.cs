@@ -7,9 +7,9 @@ public class ExcelTool
 
     public static void SaveAsLocalFile(string key, string text)
     {
-        // Path is dataPath + "/Resources/FileData\\" + key + ".txt". File.CreateText does not
+        // Path is dataPath + "/Resources/FileData/" + key + ".txt". File.CreateText does not
         // create folders, so FileData must exist.
-        string path = string.Format("{0}\\{1}.txt", Application.dataPath + CREAT_PATH, key);
+        string path = string.Format("{0}/{1}.txt", Application.dataPath + CREAT_PATH, key);
         string strData = text;
 
         // Both branches end with the file holding exactly text. An existing file is cleared first,
@@ -31,7 +31,7 @@ public class ExcelTool
     public static void SaveAsLocalFile(string key, string text ,string fileName)
     {
         // fileName is a subfolder under FileData, and key names the file inside it.
-        string path = string.Format("{0}\\{1}.txt", Application.dataPath + "/Resources/FileData/"+fileName, key);                            
+        string path = string.Format("{0}/{1}.txt", Application.dataPath + "/Resources/FileData/"+fileName, key);                            
         string strData = text;
 
         if (!File.Exists(path))
@@ -49,7 +49,7 @@ public class ExcelTool
 
     public static string GetFilePath(string path, string fileName)
     {
-        string exPath = string.Format("{0}\\{1}.txt", Application.dataPath + path, fileName);
+        string exPath = string.Format("{0}/{1}.txt", Application.dataPath + path, fileName);
 
         if (!File.Exists(exPath))
         {

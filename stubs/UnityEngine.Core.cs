@@ -430,9 +430,20 @@ namespace UnityEngine
     }
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
-        public override bool keepWaiting => Time.unscaledTime < until;
+        readonly float time;
+        float until = -1;
+        public WaitForSecondsRealtime(float time) { this.time = time; }
+        // As Unity's: timed from the first poll (when yielded) and reset when over, so it can be yielded again.
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (until < 0) until = Time.unscaledTime + time;
+                if (Time.unscaledTime < until) return true;
+                until = -1;
+                return false;
+            }
+        }
     }
     public class WaitUntil : CustomYieldInstruction
     {
@@ -501,6 +512,7 @@ namespace UnityEngine
                 if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack.Push(nested); continue; }
                 waiting = y;
                 if (y is WaitForSeconds w) waitUntil = Time.time + w.seconds;
+                else if (y is CustomYieldInstruction c) _ = c.keepWaiting; // polled once when yielded, as Unity does
                 return;
             }
         }
