@@ -84,7 +84,8 @@ namespace Example
         public static string Show()
         {
             var sb = new StringBuilder();
-            var canvas = GameObject.Find("Canvas");
+            // The Canvas first, then the scene's other canvases (the share-bonus panels' manager).
+            foreach (var canvas in Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null).OrderBy(c => c.name != "Canvas"))
             foreach (Transform panel in canvas.transform)
             {
                 if (!panel.gameObject.activeInHierarchy) continue;

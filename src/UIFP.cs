@@ -98,6 +98,7 @@ public class UIFP : BasePanel
         hbRainBtn.onClick.AddListener(ClickBtnHBRain);
         turntableBtn.onClick.AddListener(ClickBtnTurntable);
         cashBtn.onClick.AddListener(ClickBtnCash);
+        btnShareBonus.onClick.AddListener(() => ShareBonusSystemPanelMgr.Instance.ShowPanel(ShareBonusPanelType.Main));
 
         // Only A, D and E set a wrap limit; other types keep the serialized value, and 0 makes
         // every set reset the counter to 0.

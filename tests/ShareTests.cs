@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using BayatGames.SaveGamePro;
+using GameUtilitySpace;
+using Xunit;
+
+namespace Tests
+{
+    public class ShareTests : Scene
+    {
+        static readonly Share_MergeType[] parts =
+            { Share_MergeType.Ranliao, Share_MergeType.Chuandong, Share_MergeType.Wolun, Share_MergeType.Danqi, Share_MergeType.Yinqin };
+
+        /// <summary>A new run, as a new process would start: the game's lazy singletons load the save again.</summary>
+        void Restart(bool keyAd = false)
+        {
+            foreach (var (type, field) in new[] { (typeof(GameShare_Data), "mInstance"), (typeof(GameShareRedInfoSender), "mInstance"),
+                (typeof(UMGameInfoMgr), "mInstance"), (typeof(InitKeyMgr), "mInstance"), (typeof(UMCheck), "records") })
+                type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            AndroidControl.Depose();
+            Start(keyAd);
+        }
+
+        [Fact]
+        public void LotteryPartsMergeIntoDividendCarShownOnMainPanel()
+        {
+            Restart();
+            Assert.Contains("textShareBonusTip: 再闯10关即可提现", Do("show"));
+            Do("tap btnShareBonus");
+            var main = Do("show");
+            Assert.Contains("PlayerInfo: 0", main);
+            Assert.Matches(@"TodayAllEarn: \d+(\.\d+)?元", main);
+            var ranking = Regex.Matches(main, @"ShareBonus: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToList();
+            Assert.NotEmpty(ranking);
+            Assert.Equal(ranking.OrderByDescending(n => n), ranking);
+
+            // The first five draws give each kind once; each opens the reward panel.
+            for (int i = 0; i < 5; i++)
+            {
+                if (i > 0) Do("tap btnShareBonus");
+                Do("tap ClickBtn");
+                Do("wait 2.5");
+                Assert.Contains("[ShareBonusSystem_Reward]", Do("show"));
+            }
+            Assert.All(parts, p => Assert.Equal(1, GameShare_Data.Instance.GetTypeNumber(p)));
+
+            Do("tap ShareBonusSystem_Reward/SkipBtn");
+            Do("tap MergeBtn");
+            Assert.Contains("Info: 当前已经拥有分红超跑 x1 辆", Do("show"));
+            Assert.All(parts, p => Assert.Equal(0, GameShare_Data.Instance.GetTypeNumber(p)));
+            Do("tap Skip_Fenhong");
+            Assert.Contains("PlayerInfo: 1", Do("show"));
+        }
+
+        [Fact]
+        public void LevelGivesDividendCarAndNextDayRewardIsClaimedOnce()
+        {
+            Restart(keyAd: true);
+            GameData.Dynamic.Level = 7;
+            Assert.Contains("textShareBonusTip: 再闯4关即可提现", Do("show"));
+            GameData.Dynamic.Level = 11;
+            Assert.Contains("textShareBonusTip: 再闯5关获得分红跑车", Do("show"));
+            GameData.Dynamic.Level = 16;     // level 15 finished: its dividend car, once
+            Do("wait 0.1");
+            Assert.Contains("Info: 当前已经拥有分红超跑 x1 辆", Do("show"));
+            Restart(keyAd: true);
+            Assert.Equal(1, GameShareRedInfoSender.PlayerShareBonus.Value);
+            Assert.DoesNotContain("[ShareBonusRewardPanel]", Do("show"));
+
+            var info = SaveGame.Load<GameShareRed.ShareInfoMgr>("GameModule_ShareBonus");
+            info.TodayInfo.LoginDaysInfo.LastLoginTime = info.TodayInfo.LoginDaysInfo.LastLoginTime.AddDays(-1);
+            SaveGame.Save("GameModule_ShareBonus", info);
+            Restart(keyAd: true);
+            Assert.Contains("Text1: 0.01元", Do("show"));
+            Do("tap DoubleBtn");     // the rewarded video pays twice the amount
+            Assert.Equal(0.02f, GameData.Dynamic.HB, 3);
+            Assert.DoesNotContain("[ShareBonusRewardPanel]", Do("show"));
+            Restart(keyAd: true);
+            Assert.DoesNotContain("[ShareBonusRewardPanel]", Do("show"));
+        }
+
+        [Fact]
+        public void AdsPayRewardsNotPurchasesAndRecordOnceEventsOnce()
+        {
+            Restart(keyAd: true);
+            Do("tap cashBtn");
+            Restart(keyAd: true);
+            Do("tap cashBtn");
+            var events = SaveGame.Load<List<string>>(UMCheck.STR_UM_CHECK);
+            Assert.Single(events, "withdrawal|");
+            Assert.Single(events, "FristEnterGameLoading|1");
+
+            bool paid = false;
+            AdControl.Instance.BuyItem("buy", () => paid = true);
+            AdControl.Instance.ShowNoAd("noAd", () => paid = true);
+            Assert.False(paid);
+
+            // A switch from the server (none arrives off Android): from level 2, every 2nd request.
+            var switches = (Dictionary<string, InitKeyMgr.InitSwitchInfo>)typeof(InitKeyMgr)
+                .GetField("mDic_InitSwithInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(InitKeyMgr.Instance);
+            switches["level_up"] = new InitKeyMgr.InitSwitchInfo { LV = 2, playDis = 2, Requests = 2 };
+            int shown = 0;
+            AdControl.Instance.ShowIntAd("level_up", () => shown++);
+            Assert.Equal(0, shown);
+            GameData.Dynamic.Level = 2;
+            for (int i = 0; i < 3; i++) AdControl.Instance.ShowIntAd("level_up", () => shown++);
+            Assert.Equal(2, shown);
+            AdControl.Instance.ShowIntAd("home", () => shown++);     // no switch: shown
+            Assert.Equal(3, shown);
+            typeof(InitKeyMgr).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+    }
+}
