@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Example;
+using GameUtilitySpace;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -17,7 +19,15 @@ namespace Tests
             Environment.SetEnvironmentVariable("GAME_SAVE_DIR", saveDir);
         }
 
-        protected void Start(bool keyAd = false) => GameScene.Build(keyAd);
+        /// <summary>A new run of the game: the lazy singletons a new process would not have are cleared first.</summary>
+        protected void Start(bool keyAd = false)
+        {
+            foreach (var (type, field) in new[] { (typeof(GameShare_Data), "mInstance"), (typeof(GameShareRedInfoSender), "mInstance"),
+                (typeof(UMGameInfoMgr), "mInstance"), (typeof(InitKeyMgr), "mInstance"), (typeof(UMCheck), "records") })
+                type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            AndroidControl.Depose();
+            GameScene.Build(keyAd);
+        }
 
         protected static string Do(string command) => Player.Command(command);
 

@@ -13,20 +13,10 @@ namespace Tests
         static readonly Share_MergeType[] parts =
             { Share_MergeType.Ranliao, Share_MergeType.Chuandong, Share_MergeType.Wolun, Share_MergeType.Danqi, Share_MergeType.Yinqin };
 
-        /// <summary>A new run, as a new process would start: the game's lazy singletons load the save again.</summary>
-        void Restart(bool keyAd = false)
-        {
-            foreach (var (type, field) in new[] { (typeof(GameShare_Data), "mInstance"), (typeof(GameShareRedInfoSender), "mInstance"),
-                (typeof(UMGameInfoMgr), "mInstance"), (typeof(InitKeyMgr), "mInstance"), (typeof(UMCheck), "records") })
-                type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            AndroidControl.Depose();
-            Start(keyAd);
-        }
-
         [Fact]
         public void LotteryPartsMergeIntoDividendCarShownOnMainPanel()
         {
-            Restart();
+            Start();
             Assert.Contains("textShareBonusTip: 再闯10关即可提现", Do("show"));
             Do("tap btnShareBonus");
             var main = Do("show");
@@ -57,7 +47,7 @@ namespace Tests
         [Fact]
         public void LevelGivesDividendCarAndNextDayRewardIsClaimedOnce()
         {
-            Restart(keyAd: true);
+            Start(keyAd: true);
             GameData.Dynamic.Level = 7;
             Assert.Contains("textShareBonusTip: 再闯4关即可提现", Do("show"));
             GameData.Dynamic.Level = 11;
@@ -65,28 +55,28 @@ namespace Tests
             GameData.Dynamic.Level = 16;     // level 15 finished: its dividend car, once
             Do("wait 0.1");
             Assert.Contains("Info: 当前已经拥有分红超跑 x1 辆", Do("show"));
-            Restart(keyAd: true);
+            Start(keyAd: true);
             Assert.Equal(1, GameShareRedInfoSender.PlayerShareBonus.Value);
             Assert.DoesNotContain("[ShareBonusRewardPanel]", Do("show"));
 
             var info = SaveGame.Load<GameShareRed.ShareInfoMgr>("GameModule_ShareBonus");
             info.TodayInfo.LoginDaysInfo.LastLoginTime = info.TodayInfo.LoginDaysInfo.LastLoginTime.AddDays(-1);
             SaveGame.Save("GameModule_ShareBonus", info);
-            Restart(keyAd: true);
+            Start(keyAd: true);
             Assert.Contains("Text1: 0.01元", Do("show"));
             Do("tap DoubleBtn");     // the rewarded video pays twice the amount
             Assert.Equal(0.02f, GameData.Dynamic.HB, 3);
             Assert.DoesNotContain("[ShareBonusRewardPanel]", Do("show"));
-            Restart(keyAd: true);
+            Start(keyAd: true);
             Assert.DoesNotContain("[ShareBonusRewardPanel]", Do("show"));
         }
 
         [Fact]
         public void AdsPayRewardsNotPurchasesAndRecordOnceEventsOnce()
         {
-            Restart(keyAd: true);
+            Start(keyAd: true);
             Do("tap cashBtn");
-            Restart(keyAd: true);
+            Start(keyAd: true);
             Do("tap cashBtn");
             var events = SaveGame.Load<List<string>>(UMCheck.STR_UM_CHECK);
             Assert.Single(events, "withdrawal|");
