@@ -78,6 +78,8 @@ namespace Tests
         public void GuideRunsFromLevelOneStartToLevelTwoStart()
         {
             Start();
+            Do("wait 0.2");
+            Assert.True(Hub.goImgHandBtnStart.activeSelf);
             Do("tap btnStartGame");
             Assert.Contains("[BoxGuide]", Do("show"));
 
