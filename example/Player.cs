@@ -62,7 +62,7 @@ namespace Example
             Vector2 start = src.transform.position, end = dst.transform.position;
             var data = new PointerEventData(EventSystem.current) { position = start, pressPosition = start, pointerDrag = src.gameObject };
             Input.Press(start);
-            foreach (var h in handlers.OfType<IBeginDragHandler>()) h.OnBeginDrag(data);
+            foreach (var h in handlers.OfType<IBeginDragHandler>()) Handle(() => h.OnBeginDrag(data));
             EngineLoop.Step();
             const int steps = 10;
             for (int i = 1; i <= steps; i++)
@@ -71,13 +71,20 @@ namespace Example
                 data.delta = p - data.position;
                 data.position = p;
                 Input.Move(p);
-                foreach (var h in handlers.OfType<IDragHandler>()) h.OnDrag(data);
+                foreach (var h in handlers.OfType<IDragHandler>()) Handle(() => h.OnDrag(data));
                 EngineLoop.Step();
             }
-            foreach (var h in handlers.OfType<IEndDragHandler>()) h.OnEndDrag(data);
+            foreach (var h in handlers.OfType<IEndDragHandler>()) Handle(() => h.OnEndDrag(data));
             Input.Release();
             EngineLoop.Run(settle);
             return "dragged " + from + " to " + to;
+        }
+
+        /// <summary>A handler's exception is logged and the drag goes on, as Unity's event system does.</summary>
+        static void Handle(Action handler)
+        {
+            try { handler(); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         /// <summary>The open panels under the Canvas, top last, with their active texts and buttons.</summary>

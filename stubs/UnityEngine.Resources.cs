@@ -190,7 +190,7 @@ namespace UnityEngine
         static int depth;
         static readonly Assembly stubs = typeof(Object).Assembly;
 
-        internal static void Fill(Component c)
+        internal static void Fill(Component c, ICollection<(Component, string)> keepNull = null)
         {
             if (c.GetType().Assembly == stubs || depth > 4) return;
             depth++;
@@ -198,7 +198,7 @@ namespace UnityEngine
             {
                 foreach (var f in Serial.Fields(c.GetType()))
                 {
-                    if (f.GetValue(c) != null) continue;
+                    if (f.GetValue(c) != null || keepNull != null && keepNull.Contains((c, f.Name))) continue;
                     var t = f.FieldType;
                     if (t == typeof(string)) f.SetValue(c, "");
                     else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
@@ -268,8 +268,9 @@ namespace UnityEngine
             var root = JsonDocument.Parse(json).RootElement;
             var fields = new List<(GameObject, JsonElement)>();
             var go = Node(root, null, fields);
-            foreach (var (node, f) in fields) SetFields(node, go, f);
-            foreach (var c in go.GetComponentsInChildren<Component>(true)) Placeholders.Fill(c);
+            var keepNull = new HashSet<(Component, string)>();
+            foreach (var (node, f) in fields) SetFields(node, go, f, keepNull);
+            foreach (var c in go.GetComponentsInChildren<Component>(true)) Placeholders.Fill(c, keepNull);
             return go;
         }
 
@@ -312,7 +313,8 @@ namespace UnityEngine
             return go.GetComponent(t) ?? throw new Exception("view: " + go.name + " has no " + t.Name);
         }
 
-        static void SetFields(GameObject node, GameObject root, JsonElement fields)
+        /// <summary>Sets the node's fields; a reference set to null stays null (no blank placeholder).</summary>
+        static void SetFields(GameObject node, GameObject root, JsonElement fields, HashSet<(Component, string)> keepNull)
         {
             foreach (var prop in fields.EnumerateObject())
             {
@@ -325,7 +327,8 @@ namespace UnityEngine
                     if (f != null) { owner = c; break; }
                 }
                 if (f == null) throw new Exception("view: no field " + prop.Name + " on " + node.name);
-                f.SetValue(owner, Value(node, root, prop.Value, f.FieldType, f.Name));
+                if (prop.Value.ValueKind == JsonValueKind.Null) keepNull.Add((owner, f.Name));
+                else f.SetValue(owner, Value(node, root, prop.Value, f.FieldType, f.Name));
             }
         }
 
