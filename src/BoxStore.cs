@@ -22,8 +22,8 @@ public class BoxStore : Box
         base.OnStart();
         for (int i = 0; i < tfContent.childCount; i++)
         {
-            Button btn = tfContent.GetChild(i).GetChild(2).GetComponentInChildren<Button>();
-            Button btnAD = tfContent.GetChild(i).GetChild(3).GetComponentInChildren<Button>();
+            Button btn = tfContent.GetChild(i).GetChild(2).GetComponentInChildren<Button>(true);
+            Button btnAD = tfContent.GetChild(i).GetChild(3).GetComponentInChildren<Button>(true);
 
             btn.onClick.AddListener(SetBuyID(i + 1, btn));
             btnAD.onClick.AddListener(SetADBuyID(i + 1, btnAD));
