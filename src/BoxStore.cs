@@ -99,7 +99,7 @@ public class BoxStore : Box
             Transform tfLock = tfContent.GetChild(i).GetChild(4);
 
             price = GetPrice(i + 1);
-            tfBuyPrice.GetComponentInChildren<TextMeshProUGUI>().text = MathTool.ToFEString((float)price);
+            tfBuyPrice.GetComponentInChildren<TextMeshProUGUI>(true).text = MathTool.ToFEString((float)price);
             switch (GameManager.Instance.TYPE_CALCULATION)
             {
                 case TypeCalculation.A:
