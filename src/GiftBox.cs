@@ -170,6 +170,8 @@ public class GiftBox : MonoBehaviour
                 GameData.Dynamic.SaveCells();
                 SingleMonoBehaviour<UIManager>.Instance.
                     FindPanle<UIFP>(UIPanelType.START_PAGE).parkingLot.ShowEffBlend(indexCell);
+                UpdateUI();
+                SingleMonoBehaviour<UIManager>.Instance.PushPanel(UIPanelType.GETMONEY_PAGE);
                 Hide();
                 break;
         }
