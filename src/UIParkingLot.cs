@@ -38,7 +38,7 @@ public class UIParkingLot : MonoBehaviour
         for (int i = 0; i < cars.Count; i++)
         {
             // Cell values: 1 to 99 is a car level, 100, 200 and 400 are gift boxes, 0 is empty,
-            // and any other value hides the cell.
+            // 300 keeps the store box already placed, and any other value hides the cell.
             if (GameData.Dynamic.cells[i] > 0 && GameData.Dynamic.cells[i] < 100)
             {
                 if (!cells[i].activeSelf)
@@ -98,7 +98,7 @@ public class UIParkingLot : MonoBehaviour
                 cars[i].Init();
                 cars[i].HideNoMove();
             }
-            else
+            else if (GameData.Dynamic.cells[i] != 300)
             {
                 cells[i].SetActive(false);
             }
