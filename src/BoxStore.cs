@@ -22,8 +22,8 @@ public class BoxStore : Box
         base.OnStart();
         for (int i = 0; i < tfContent.childCount; i++)
         {
-            Button btn = tfContent.GetChild(i).GetChild(2).GetComponentInChildren<Button>();
-            Button btnAD = tfContent.GetChild(i).GetChild(3).GetComponentInChildren<Button>();
+            Button btn = tfContent.GetChild(i).GetChild(2).GetComponentInChildren<Button>(true);
+            Button btnAD = tfContent.GetChild(i).GetChild(3).GetComponentInChildren<Button>(true);
 
             btn.onClick.AddListener(SetBuyID(i + 1, btn));
             btnAD.onClick.AddListener(SetADBuyID(i + 1, btnAD));
@@ -99,7 +99,7 @@ public class BoxStore : Box
             Transform tfLock = tfContent.GetChild(i).GetChild(4);
 
             price = GetPrice(i + 1);
-            tfBuyPrice.GetComponentInChildren<TextMeshProUGUI>().text = MathTool.ToFEString((float)price);
+            tfBuyPrice.GetComponentInChildren<TextMeshProUGUI>(true).text = MathTool.ToFEString((float)price);
             switch (GameManager.Instance.TYPE_CALCULATION)
             {
                 case TypeCalculation.A:
