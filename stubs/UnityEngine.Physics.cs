@@ -2,8 +2,9 @@
 // Collider, BoxCollider, WheelCollider, Collider2D, CircleCollider2D, BoxCollider2D, RaycastHit,
 // Physics.Raycast. Plain model: a 3D collider is the axis-aligned box around its (rotated, scaled)
 // box, a 2D collider a circle or an axis-aligned box in x,y. Each physics step moves every
-// non-kinematic body by its velocity with gravity until it rests on a solid box below it, then
-// sends the trigger messages of the pairs that started, go on or ended overlapping.
+// non-kinematic body by its velocity with gravity until it rests on a solid box below it (its
+// grounded wheels driving it along their heading), then sends the trigger messages of the pairs
+// that started, go on or ended overlapping.
 using System;
 using System.Collections.Generic;
 
@@ -79,7 +80,8 @@ namespace UnityEngine
         static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
     }
 
-    // A wheel is driven by the car's own code here; it takes no part in raycasts or triggers.
+    // A wheel takes no part in raycasts or triggers; while the ground is under it, its motorTorque
+    // drives its body along the wheel's heading (see PhysicsWorld.Move).
     public class WheelCollider : Collider
     {
         public float motorTorque;
@@ -166,6 +168,8 @@ namespace UnityEngine
     {
         // How far above a body its ground ray starts (as high as a ledge it can step onto).
         const float Skin = 0.5f;
+        // Unity's default wheel radius and suspension distance: a wheel touches ground this far below it.
+        const float WheelRadius = 0.5f, WheelReach = 0.8f;
 
         static HashSet<(Collider, Collider)> pairs3D = new HashSet<(Collider, Collider)>();
         static HashSet<(Collider2D, Collider2D)> pairs2D = new HashSet<(Collider2D, Collider2D)>();
@@ -199,6 +203,14 @@ namespace UnityEngine
             if (rb.useGravity && !freezeY)
             {
                 v += Physics.gravity * dt;
+            }
+            // A grounded wheel pushes its body along its heading with force motorTorque / radius.
+            foreach (WheelCollider w in rb.GetComponentsInChildren<WheelCollider>())
+            {
+                if (w.motorTorque == 0 || !Live(w) || !Cast(w.transform.position, Vector3.down, WheelReach, rb, out _)) continue;
+                Vector3 heading = w.transform.forward;
+                heading.y = 0;
+                v += heading.normalized * (w.motorTorque / WheelRadius / rb.mass * dt);
             }
             if ((f & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
             if (freezeY) v.y = 0;

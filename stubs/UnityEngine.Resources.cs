@@ -189,6 +189,7 @@ namespace UnityEngine
     {
         static int depth;
         static readonly Assembly stubs = typeof(Object).Assembly;
+        internal static readonly HashSet<(Component, string)> none = new HashSet<(Component, string)>();
 
         internal static void Fill(Component c)
         {
@@ -198,7 +199,7 @@ namespace UnityEngine
             {
                 foreach (var f in Serial.Fields(c.GetType()))
                 {
-                    if (f.GetValue(c) != null) continue;
+                    if (f.GetValue(c) != null || none.Contains((c, f.Name))) continue;
                     var t = f.FieldType;
                     if (t == typeof(string)) f.SetValue(c, "");
                     else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
@@ -325,6 +326,8 @@ namespace UnityEngine
                     if (f != null) { owner = c; break; }
                 }
                 if (f == null) throw new Exception("view: no field " + prop.Name + " on " + node.name);
+                // null: a reference left unset (None in the inspector), so it gets no placeholder.
+                if (prop.Value.ValueKind == JsonValueKind.Null) { Placeholders.none.Add((owner, f.Name)); continue; }
                 f.SetValue(owner, Value(node, root, prop.Value, f.FieldType, f.Name));
             }
         }
@@ -333,7 +336,7 @@ namespace UnityEngine
         {
             bool isList = t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
             var et = t.IsArray ? t.GetElementType() : isList ? t.GetGenericArguments()[0] : t;
-            if (!typeof(Object).IsAssignableFrom(et)) return Serial.Read(v, t, null);
+            if (!typeof(Object).IsAssignableFrom(et)) return Serial.Read(v, t, (p, rt) => Ref(FindPath(node, root, p), rt));
             if (!isList) return Ref(FindPath(node, root, v.GetString()), t);
             var items = new List<object>();
             if (v.ValueKind == JsonValueKind.Number)
