@@ -336,7 +336,7 @@ namespace UnityEngine
         {
             bool isList = t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
             var et = t.IsArray ? t.GetElementType() : isList ? t.GetGenericArguments()[0] : t;
-            if (!typeof(Object).IsAssignableFrom(et)) return Serial.Read(v, t, null);
+            if (!typeof(Object).IsAssignableFrom(et)) return Serial.Read(v, t, (p, rt) => Ref(FindPath(node, root, p), rt));
             if (!isList) return Ref(FindPath(node, root, v.GetString()), t);
             var items = new List<object>();
             if (v.ValueKind == JsonValueKind.Number)
