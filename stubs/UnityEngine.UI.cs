@@ -106,11 +106,13 @@ namespace UnityEngine.UI
         }
 
         // A tap on the button, as Unity's click: refused (false) unless the button is active in the
-        // hierarchy, enabled and interactable. An exception in a handler is logged, as the event
-        // system does, and ends that click.
+        // hierarchy, enabled and interactable, and its own Image (if it has one) is enabled for the
+        // raycast to hit. An exception in a handler is logged, as the event system does, and ends
+        // that click.
         public bool Press()
         {
             if (!gameObject.activeInHierarchy || !enabled || !IsInteractable()) return false;
+            if (GetComponent<Image>() is Image img && !img.enabled) return false;
             try
             {
                 onClick.Invoke();
