@@ -120,7 +120,6 @@ public class SignPage : BasePanel
         // The cycle wraps after the seventh day: index 6 goes back to 0.
         GameData.Dynamic.IndexSign = GameData.Dynamic.IndexSign == 6 ? 0 : GameData.Dynamic.IndexSign + 1;
         GameData.Dynamic.SaveIndexSign();
-        index = GameData.Dynamic.IndexSign;
 
         GameData.Dynamic.timeLastSign = DateTime.Now;
         GameData.Dynamic.SaveTimeLastSign();
