@@ -180,10 +180,11 @@ namespace Tests
             Assert.Contains("textType: 车位红包", Do("show"));
             Assert.InRange(GameData.Dynamic.HB, 66.66f + 0.83f, 66.66f + 1.24f); // the 66.66-77 band
 
+            // no panel type opens the unlock-car and upgrade red packets: shown by hand on the canvas
             UnlockCarNoHBPage.lvCar = 2;
             foreach (var (page, button, title) in new[] { ("UnlockCarPage", "btnHB", "新车红包"), ("UpgradePage", "btnGetReward", "升级红包") })
             {
-                Do("tap btn2Play");
+                Assert.StartsWith("tapped", Do("tap btnBack"));
                 var go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("UIPanel/" + page), GameObject.Find("Canvas").transform);
                 go.GetComponent<BasePanel>().OnEnter();
                 Do("wait 0.5");
