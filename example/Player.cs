@@ -87,7 +87,7 @@ namespace Example
             catch (Exception e) { Debug.LogException(e); }
         }
 
-        /// <summary>The open panels under the Canvas, top last, with their active texts and buttons.</summary>
+        /// <summary>The open panels under the Canvas, top last, with their active texts and buttons (a group faded out to alpha 0 is not seen).</summary>
         public static string Show()
         {
             var sb = new StringBuilder();
@@ -106,7 +106,7 @@ namespace Example
         {
             foreach (Transform child in t)
             {
-                if (!child.gameObject.activeSelf) continue;
+                if (!child.gameObject.activeSelf || child.GetComponent<CanvasGroup>()?.alpha == 0) continue;
                 var text = child.GetComponent<Text>()?.text ?? child.GetComponent<TMPro.TMP_Text>()?.text;
                 if (!string.IsNullOrEmpty(text)) sb.AppendLine("  " + child.name + ": " + text.Replace("\n", " "));
                 var button = child.GetComponent<Button>();
