@@ -44,6 +44,8 @@ namespace Tests
         {
             Start();
             Do("tap btnBuyCar");
+            Do("drag Cell1/Car btnStartGame");
+            Assert.Equal(new[] { 1, 1 }, GameData.Dynamic.cells.GetRange(0, 2));
             Do("drag Cell1/Car Cell0");
             Assert.Equal(new[] { 2, 0 }, GameData.Dynamic.cells.GetRange(0, 2));
             Assert.Contains("[UnlockCarNoHBPage]", Do("show"));
