@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using GameUtilitySpace;
 
 /// <summary>
 /// 广告、埋点、支付的安卓接口。在安卓上通过 AndroidJavaClass 调用当前 Activity 的同名方法；
 /// 不在安卓上时（没有广告SDK）按看完广告处理：激励视频算看完（先完成再关闭），插页算已展示，
-/// 埋点只打日志，支付不会成功，也不会收到广告开关信息。
+/// 埋点只打日志，支付不会成功；广告开关信息来自环境变量 GAME_AD_SWITCHES
+/// （如 "level_up=2,3;half_shop=5,3"），没有设置时收不到。
 /// </summary>
 public class AndroidControl : ControlsBase<AndroidControl>
 {
@@ -36,7 +38,27 @@ public class AndroidControl : ControlsBase<AndroidControl>
         }
     }
 
-    public AndroidControl() { }
+    /// <summary>
+    /// 不在安卓上时广告服务器对各开关的回答：key -> "x,y"
+    /// </summary>
+    private readonly Dictionary<string, string> switches = new Dictionary<string, string>();
+
+    public AndroidControl()
+    {
+        string setting = Environment.GetEnvironmentVariable("GAME_AD_SWITCHES");
+        if (string.IsNullOrEmpty(setting))
+        {
+            return;
+        }
+        foreach (string pair in setting.Split(';'))
+        {
+            string[] keyValue = pair.Split('=');
+            if (keyValue.Length == 2)
+            {
+                switches[keyValue[0].Trim()] = keyValue[1].Trim();
+            }
+        }
+    }
 
     private static bool IsAndroid
     {
@@ -75,6 +97,16 @@ public class AndroidControl : ControlsBase<AndroidControl>
         {
             CallActivity(method, id);
             return;
+        }
+        // 查询插页开关（AdControl.GetADMsg）：把设置里的 x,y 存进 serversMessage
+        string text;
+        if (method == "GetInitADInfo" && switches.TryGetValue(id, out text))
+        {
+            string[] xy = text.Split(',');
+            if (xy.Length == 2)
+            {
+                serversMessage[id] = new Vector2(TryParseExtension.TryParseInt(xy[0]), TryParseExtension.TryParseInt(xy[1]));
+            }
         }
         if (succ != null)
         {
@@ -127,13 +159,18 @@ public class AndroidControl : ControlsBase<AndroidControl>
     }
 
     /// <summary>
-    /// 查询字符串信息（如插页开关）：安卓返回的字符串交给回调，不在安卓上时没有信息
+    /// 查询字符串信息（如插页开关）：安卓返回的字符串交给回调，不在安卓上时交出设置里这个 key 的文字
     /// </summary>
     public void CllAnroididFunc(string method, string key, Callback_str callback)
     {
         Debug.Log("CllAnroididFunc " + method + " " + key);
         if (!IsAndroid)
         {
+            string text;
+            if (callback != null && switches.TryGetValue(key, out text))
+            {
+                callback(text);
+            }
             return;
         }
         try

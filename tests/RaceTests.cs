@@ -74,6 +74,7 @@ namespace Tests
             var lose = Do("show");
             Assert.Contains("<btnBack>", lose);
             Assert.DoesNotContain("<btnRevive>", lose);
+            Assert.DoesNotContain("textCountdown", lose);
             Do("tap btnBack");
             var hub = Do("show");
             Assert.DoesNotContain("[GamePage]", hub);

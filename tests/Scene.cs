@@ -19,14 +19,15 @@ namespace Tests
             Environment.SetEnvironmentVariable("GAME_SAVE_DIR", saveDir);
         }
 
-        /// <summary>A new run of the game: the lazy singletons a new process would not have are cleared first.</summary>
+        /// <summary>A new run of the game, started as the example starts (keyAd: with --ads): the lazy singletons a new process would not have are cleared first.</summary>
         protected void Start(bool keyAd = false)
         {
             foreach (var (type, field) in new[] { (typeof(GameShare_Data), "mInstance"), (typeof(GameShareRedInfoSender), "mInstance"),
                 (typeof(UMGameInfoMgr), "mInstance"), (typeof(InitKeyMgr), "mInstance"), (typeof(UMCheck), "records") })
                 type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             AndroidControl.Depose();
-            GameScene.Build(keyAd);
+            Console.SetIn(new StringReader(""));
+            Program.Main(keyAd ? new[] { "--ads" } : new string[0]);
         }
 
         protected static string Do(string command) => Player.Command(command);

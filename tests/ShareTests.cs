@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using BayatGames.SaveGamePro;
 using GameUtilitySpace;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -86,20 +88,48 @@ namespace Tests
             AdControl.Instance.BuyItem("buy", () => paid = true);
             AdControl.Instance.ShowNoAd("noAd", () => paid = true);
             Assert.False(paid);
+        }
 
-            // A switch from the server (none arrives off Android): from level 2, every 2nd request.
-            var switches = (Dictionary<string, InitKeyMgr.InitSwitchInfo>)typeof(InitKeyMgr)
-                .GetField("mDic_InitSwithInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(InitKeyMgr.Instance);
-            switches["level_up"] = new InitKeyMgr.InitSwitchInfo { LV = 2, playDis = 2, Requests = 2 };
-            int shown = 0;
-            AdControl.Instance.ShowIntAd("level_up", () => shown++);
-            Assert.Equal(0, shown);
-            GameData.Dynamic.Level = 2;
-            for (int i = 0; i < 3; i++) AdControl.Instance.ShowIntAd("level_up", () => shown++);
-            Assert.Equal(2, shown);
-            AdControl.Instance.ShowIntAd("home", () => shown++);     // no switch: shown
-            Assert.Equal(3, shown);
-            typeof(InitKeyMgr).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        [Fact]
+        public void AdServerSwitchesFromTheSettingGateInterstitials()
+        {
+            // From level 2 every 2nd level_up request; the store's interstitial at level 3 and every 2nd level after.
+            Environment.SetEnvironmentVariable("GAME_AD_SWITCHES", "level_up=2,2;half_shop=3,2");
+            var log = new StringWriter();
+            Console.SetError(log);
+            Debug.verbose = true;
+            try
+            {
+                Start(keyAd: true);
+                Do("wait 2");
+                Assert.Contains("插页id:level_up---开启关卡:2---播放间隔:2", log.ToString());
+                int shown = 0;
+                AdControl.Instance.ShowIntAd("level_up", () => shown++);
+                Assert.Equal(0, shown);
+                GameData.Dynamic.Level = 2;
+                for (int i = 0; i < 3; i++) AdControl.Instance.ShowIntAd("level_up", () => shown++);
+                Assert.Equal(2, shown);
+                AdControl.Instance.ShowIntAd("home", () => shown++);
+                Assert.Equal(3, shown);
+
+                var shownAt = new List<int>();
+                foreach (var level in new[] { 2, 3, 4, 5 })
+                {
+                    GameData.Dynamic.Level = level;
+                    int seen = log.ToString().Length;
+                    Do("tap btnStore");
+                    Do("tap btnClose");
+                    Do("wait 1");
+                    if (log.ToString().Substring(seen).Contains("CallAndroidFunc showIntAd half_shop")) shownAt.Add(level);
+                }
+                Assert.Equal(new[] { 3, 5 }, shownAt);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_AD_SWITCHES", null);
+                Debug.verbose = false;
+                Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+            }
         }
     }
 }
