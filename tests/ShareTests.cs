@@ -96,6 +96,8 @@ namespace Tests
             // From level 2 every 2nd level_up request; the store's interstitial at level 3 and every 2nd level after.
             Environment.SetEnvironmentVariable("GAME_AD_SWITCHES", "level_up=2,2;half_shop=3,2");
             var log = new StringWriter();
+            TextWriter standardError = Console.Error;
+            bool verbose = Debug.verbose;
             Console.SetError(log);
             Debug.verbose = true;
             try
@@ -127,8 +129,8 @@ namespace Tests
             finally
             {
                 Environment.SetEnvironmentVariable("GAME_AD_SWITCHES", null);
-                Debug.verbose = false;
-                Console.SetError(new StreamWriter(Console.OpenStandardError()) { AutoFlush = true });
+                Debug.verbose = verbose;
+                Console.SetError(standardError);
             }
         }
     }
