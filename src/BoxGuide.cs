@@ -28,8 +28,8 @@ public class BoxGuide : Box
         base.OnStart();
         int x = 0;
         // Dummy tween used as an endless 1.5 s timer; each loop flips the hint direction once, so
-        // ChangeDir runs every 1.5 s until the tween is killed.
-        DOTween.To(() => x, value => x = value, 1, 1.5f).SetLoops(-1, LoopType.Restart).OnStepComplete(() =>
+        // ChangeDir runs every 1.5 s until the box is destroyed.
+        DOTween.To(() => x, value => x = value, 1, 1.5f).SetLoops(-1, LoopType.Restart).SetLink(gameObject).OnStepComplete(() =>
         {
             ChangeDir();
         });

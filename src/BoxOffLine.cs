@@ -48,9 +48,7 @@ public class BoxOffLine : Box
     {
         if (!GameData.Dynamic.newRedBag)
         {
-            // Comparing only DayOfYear means the same day in a different year counts as already
-            // signed.
-            if (DateTime.Now.DayOfYear != GameData.Dynamic.timeLastSign.DayOfYear)
+            if (DateTime.Now.Date != GameData.Dynamic.timeLastSign.Date)
             {
                 SingleMonoBehaviour<UIManager>.Instance.PushPanel(UIPanelType.SIGN_PAGE);
                 return;
@@ -125,6 +123,16 @@ public class BoxOffLine : Box
 
     public void Get3Reward()
     {
+        // Like the double reward, the triple one needs the rewarded video when ads are on.
+        if (GameAwake.Instance.KeyAd)
+        {
+            AdControl.Instance.ShowRwAd("lxjl_video", () =>
+            {
+                GetReward(2);
+                Hide();
+            });
+            return;
+        }
         GetReward(2);
 
         Hide();

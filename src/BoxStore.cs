@@ -165,6 +165,7 @@ public class BoxStore : Box
                         {
                             tfContrastBG.GetComponent<Image>().material = null;
                             tfBuyPrice.gameObject.SetActive(true);
+                            tfBuyPrice.GetComponent<Image>().sprite = GameData.Dynamic.Gold >= GetPrice(i + 1) ? sprBtnBuy[0] : sprBtnBuy[1];
                             tfGot.gameObject.SetActive(false);
                             tfLock.gameObject.SetActive(false);
                         }

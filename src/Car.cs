@@ -446,7 +446,7 @@ public class Car : MonoBehaviour
                         }, 1f, driftTime / 2).SetEase(Ease.OutExpo)
                         .OnComplete(() =>
                         {
-                            twTimeScaleMagnify = null;
+                            twTimeScaleNarrow = null;
                         });
                 });
         })
@@ -509,7 +509,7 @@ public class Car : MonoBehaviour
                 UIManager.Instance.FindPanle<GamePage>(UIPanelType.GAME_PAGE).Set2LTip(false);
 
                 CameraManager.Instance.isWin = true;
-                CameraManager.Instance.isLeft = other.transform.eulerAngles.y == -180;
+                CameraManager.Instance.isLeft = Mathf.Approximately(other.transform.eulerAngles.y, 180);
                 transform.DOLocalRotate(other.transform.eulerAngles, 0.3f);
                 // For 0.3 seconds each tick slows the car. Velocity z is kept within 0 to 20 and x
                 // within -20 to 0. Afterward the car is stopped, fully frozen, and its motor

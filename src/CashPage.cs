@@ -58,7 +58,7 @@ public class CashPage : BasePanel
 		GameData.Dynamic.GameHB.Subscribe(delegate(float value)
 		{
 			textBalance.text = value + "元";
-		});
+		}).AddTo(this);
 	}
 
 	protected override void Awake()

@@ -96,9 +96,9 @@ public class EffGoldFly : MonoBehaviour
             rtfsGold[i].DOMove(pos2OrderTgt, secMove2OrderMax).SetEase(Ease.InQuad).OnComplete(new TweenCallback(() =>
             {
                 rtfsGold[i].GetComponent<Image>().DOFade(0, 0);
-                // Coin i counts as the last arrival only when no later coin has started its second
-                // leg. It then shows the label and returns the burst to the pool.
-                if (i == numFinishOrders - 1)
+                // Coins land in launch order, so the last coin's arrival shows the label and returns
+                // the burst to the pool.
+                if (i == rtfsGold.Count - 1)
                 {
                     RectTransform tgt =  SingleMonoBehaviour<UIManager>.Instance.FindPanle<GamePage>(UIPanelType.GAME_PAGE).txtGold.rectTransform;
                     EffectManager.Instance.ShowEffGoldBarGoldAdd(tgt, strGoldNum);

@@ -83,9 +83,9 @@ public static class Extensions
             return rangeNum;
         }
         else {
-            // Integer division maps the 0–359 random angle to a 60-degree slot, e.g. 130 gives
-            // slot 2.
-            return randomNum/ 60;
+            // Rounds the 0–359 random angle to the nearest 60-degree slot, e.g. 130 gives slot 2
+            // and 330 gives slot 0.
+            return (randomNum + 30) / 60 % 6;
         }
     }
 

@@ -393,9 +393,6 @@ public static class GameData
                 // car_lvmax then stays above 0 so later hits skip the event but still save UM.
                 if(Dynamic.lvCar == 50 && GameAwake.Instance.KeyAd)
                 {
-                    // UM.data is set in UM.InitUM, which runs late in Dynamic.Init; LVCar is
-                    // assigned earlier there, so a saved value of 50 reaches this line before
-                    // UM.data is loaded.
                     if(GameData.Dynamic.UM.data.car_lvmax == 0)
                     {
                         AdControl.Instance.RecordEvent("car_lvmax", lvCar.ToString());
@@ -420,11 +417,14 @@ public static class GameData
         }
 
         /// <summary>
-        /// Order matters: InitKeysTask must run before InitTime, which clears keysTask on a new
-        /// day, and InitCells must run before InitNewPlayer, which writes cells[0].
+        /// Order matters: UM.InitUM must run before the LVCar setter and InitTime, which record
+        /// analytics in UM.data; InitKeysTask must run before InitTime, which clears keysTask on a
+        /// new day, and InitCells must run before InitNewPlayer, which writes cells[0].
         /// </summary>
         public static void Init()
         {
+            UM.InitUM();
+
             //------存储获得------StaticKey-------------
             keyFirstPlay =  SaveGame.Load(STR_FIRST_PLAY, true);
             newRedBag           = SaveGame.Load(STR_RED_MPNEY,      true);
@@ -460,8 +460,6 @@ public static class GameData
             InitNewPlayer();
             InitSecTip2Play();
 
-            UM.InitUM();
-
             GameShareRedInfoSender.Instance.Init();
 
             InitKeyMgr.Instance.Init();
@@ -490,9 +488,8 @@ public static class GameData
             time = SaveGame.Load(STR_TIME, DateTime.Now);
             secOffLine = (long)(DateTime.Now - time).TotalSeconds;
 
-            // Only the day of year is compared, so the same calendar day in another year does not
-            // count as a new day, and a date set backwards still triggers a reset.
-            if (DateTime.Now.DayOfYear != time.DayOfYear)
+            // The calendar dates are compared, so a date set backwards still triggers a reset.
+            if (DateTime.Now.Date != time.Date)
             {
                 Debug.Log("新的一天");
                 numBlendCar = 0;
@@ -572,6 +569,11 @@ public static class GameData
             }
 
              keysAchievement = SaveGame.Load(STR_ACHIEVEMENT, keys);
+            // A list saved before the table gained rows gets those rows unclaimed.
+            for(int i=keysAchievement.Count; i<keys.Count; ++i)
+            {
+                keysAchievement.Add(false);
+            }
         }
         /// <summary>
         /// Twelve slots: values below 0 are locked, 0 is empty, and above 0 is the car level held.
@@ -698,8 +700,7 @@ public static class GameData
         }
 
         /// <summary>
-        /// Assumes keysAchievement has at least as many entries as the table, and each lv is
-        /// between 1 and numsCar.Count.
+        /// Assumes each lv is between 1 and numsCar.Count.
         /// </summary>
         public static bool HaveAchievementCanFinish()
         {
@@ -736,9 +737,8 @@ public static class GameData
                 // Only levels 1 to 99 count; other positive values are skipped.
                 if(cells[i] > 0 && cells[i] < 100)
                 {
-                    // Uses row level - 1, but this check requires the count to be greater than the
-                    // level, so a car at the top table level adds nothing.
-                    if(Static.tabSynthetize.data.Count > cells[i])
+                    // Uses row level - 1, so a car at the top table level counts too.
+                    if(Static.tabSynthetize.data.Count >= cells[i])
                     {
                         float output        = MathTool.ToFEfloat(Static.tabSynthetize.data[cells[i] - 1].output_gold);
                         float intervalSec   = Static.tabSynthetize.data[cells[i] - 1].gold_interval / 1000f;
@@ -836,7 +836,7 @@ public static class GameData
             }
             else if(GameData.Dynamic.HB >= 88	&& GameData.Dynamic.HB <  92)
             {
-                return System.Math.Round(1f,  2);
+                return System.Math.Round(0.1f,  2);
             }
             else if(GameData.Dynamic.HB >= 92	&& GameData.Dynamic.HB <  95)
             {

@@ -306,10 +306,10 @@ public class GameManager : MonoBehaviour
             gosWheelPrints.Add(go);
         }
 
-        for (int i = 0; i < car.tfWheelsR.Count; i++)
+        // Prints stop at the first empty wheel slot, so only the wheels that got one are matched
+        // by index.
+        for (int i = 0; i < gosWheelPrints.Count; i++)
         {
-            // Print objects and rear wheels are matched by index, so both lists must stay the same
-            // length.
             if (null == gosWheelPrints[i])
             {
                 break;

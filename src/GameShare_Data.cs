@@ -362,9 +362,9 @@ public class GameShare_Data : IGameShare_data
             }
             if (value == 0)
             {
-                // Level PlayingLevel - 1 is the just-finished level. Throws if that level is not a
-                // key, such as level 0 or beyond the table.
-                if (!mDic_IsShowShareBonus[PlayingLevel.Value - 1])
+                // Level PlayingLevel - 1 is the just-finished level; one missing from a dictionary
+                // saved before the table grew counts as unclaimed.
+                if (!mDic_IsShowShareBonus.TryGet(PlayingLevel.Value - 1))
                 {
                     mDic_IsShowShareBonus[PlayingLevel.Value - 1] = true;
                     SaveShareBonusDic();
@@ -411,7 +411,7 @@ public class GameShare_Data : IGameShare_data
         {
             if (GameData.Static.tabShareBonusSystem.data[j].Level == 1)
             {
-                if (!mDic_IsShowShareBonus[j + 1])
+                if (!mDic_IsShowShareBonus.TryGet(j + 1))
                 {
                     temp = j + 1;
                     break;
@@ -420,10 +420,10 @@ public class GameShare_Data : IGameShare_data
         }
 
         NextGetShareBonusDisLevel2.Value = temp - i;
-        // Set after the copy so the 0 case above fires with ShareBonusTarget still the previous
-        // value.
-        NextGetShareBonusDisLevel.Value = temp - i;
+        // Set before the 0 case above fires, so the nested CheckNext it runs leaves the next
+        // target in place.
         ShareBonusTarget = temp;
+        NextGetShareBonusDisLevel.Value = temp - i;
     }
 
     private void LoadShareBonusDic()

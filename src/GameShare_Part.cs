@@ -28,8 +28,7 @@ public class GameShare_Part : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call adds another subscription that is never disposed, so calling it again piles up
-    /// listeners.
+    /// Each call adds another subscription, disposed when this card is destroyed.
     /// </summary>
     public void RefreshUI()
     {
@@ -43,7 +42,7 @@ public class GameShare_Part : MonoBehaviour
                 GameShare_Data.Instance.ChuandongNumber.Subscribe((value) =>
                 {
                     SetInfoText(value);
-                });
+                }).AddTo(this);
                 break;
             case Share_MergeType.Ranliao:
                 name = "燃料";
@@ -51,7 +50,7 @@ public class GameShare_Part : MonoBehaviour
                 GameShare_Data.Instance.RanliaoNumber.Subscribe((value) =>
                 {
                     SetInfoText(value);
-                });
+                }).AddTo(this);
                 break;
             case Share_MergeType.Wolun:
                 name = "涡轮";
@@ -59,7 +58,7 @@ public class GameShare_Part : MonoBehaviour
                 GameShare_Data.Instance.WolunNumber.Subscribe((value) =>
                 {
                     SetInfoText(value);
-                });
+                }).AddTo(this);
                 break;
             case Share_MergeType.Danqi:
                 name = "氮气";
@@ -67,7 +66,7 @@ public class GameShare_Part : MonoBehaviour
                 GameShare_Data.Instance.DanqiNumber.Subscribe((value) =>
                 {
                     SetInfoText(value);
-                });
+                }).AddTo(this);
                 break;
             case Share_MergeType.Yinqin:
                 name = "引擎";
@@ -75,7 +74,7 @@ public class GameShare_Part : MonoBehaviour
                 GameShare_Data.Instance.YinqinNumben.Subscribe((Value) =>
                 {
                     SetInfoText(Value);
-                });
+                }).AddTo(this);
                 break;
         }
         Name.text = name;

@@ -168,11 +168,11 @@ public class GetMoneyPage : BasePanel
         GameManager.Instance.ClearScene();
 
         VoiceManager.Instance.PlayClick();
-        // Restores default button visibility for the next opening; btnBack stays hidden until
-        // OnEnter decides.
+        // Restores default button visibility for the next opening; OnEnter hides btnBack again
+        // where keyHideBtnBack asks.
         btnGetCash.gameObject.SetActive(true);
         btnDouble.gameObject.SetActive(true);
-        btnBack.gameObject.SetActive(false);
+        btnBack.gameObject.SetActive(true);
         btnSuper.gameObject.SetActive(true);
         btn2Play.gameObject.SetActive(true);
         typeQuit = UIPanelType.NONE_PAGE;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Numerics;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -28,20 +29,20 @@ public static class MathTool
     /// <param name="s"></param>
     /// <returns></returns>
     public static float ToFEfloat(string s) {
-        // Only an uppercase "E+" takes this branch. "1.5E+12" becomes 1.5 × 10^12. float.Parse
-        // uses the current culture's decimal separator.
+        // Only an uppercase "E+" takes this branch. "1.5E+12" becomes 1.5 × 10^12. Table strings
+        // use a dot as the decimal separator whatever the device's culture.
         if (s.Contains("E+"))
         {
             string[] sz = Regex.Split(s, "E\\+", RegexOptions.IgnoreCase);
-            float x = float.Parse(sz[0]);
-            float y = float.Parse(sz[1]);
+            float x = float.Parse(sz[0], CultureInfo.InvariantCulture);
+            float y = float.Parse(sz[1], CultureInfo.InvariantCulture);
             float z = Mathf.Pow(10, y);
             float timeTemp = x * z;
             return timeTemp;
         }
         else
         {
-            return float.Parse(s);
+            return float.Parse(s, CultureInfo.InvariantCulture);
         }
     }
 
@@ -227,11 +228,10 @@ public static class MathTool
     /// <param name="count"></param>
     /// <returns></returns>
     public static List<int> GetRandomListByWeight(List<int> weight,int count) {
-        // Returns weight itself for null input or a count of zero or less. Sorting happens in
-        // place, so the caller's list changes and indices refer to ascending order.
+        // Returns weight itself for null input or a count of zero or less. Indices refer to the
+        // caller's order.
         if (weight == null || count <= 0)
             return weight;
-        weight.Sort();
         int sum = 0;
         foreach (int w in weight) {
             sum += w;
@@ -239,11 +239,11 @@ public static class MathTool
 
         List<int> result = new List<int>();
         for (int i = 0; i < count; i++) {
-            // The int Range excludes sum + 1, so random runs 0..sum. With weights 1 and 3, values
-            // 0–1 pick index 0 and 2–4 pick index 1.
-            int random = UnityEngine.Random.Range(0, sum + 1);
+            // The int Range excludes sum, so random runs 0..sum - 1. With weights 1 and 3, value
+            // 0 picks index 0 and 1–3 pick index 1; a zero weight is never picked.
+            int random = UnityEngine.Random.Range(0, sum);
             for (int j = 0; j < weight.Count; j++) {
-                if (random <= weight[j])
+                if (random < weight[j])
                 {
                     result.Add(j);
                     break;

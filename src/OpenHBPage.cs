@@ -85,6 +85,7 @@ public partial class OpenHBPage : BasePanel
     {
         textBtnN.text = "不了，谢谢";
         btnBack.interactable = true;
+        btnBack.GetComponent<Image>().fillAmount = 1;
     }
 
     public void Open()

@@ -27,7 +27,7 @@ public class ShareBonusSystem_Car : MonoBehaviour
         GameShareRedInfoSender.PlayerShareBonus.Subscribe(value =>
         {
             Info.text = string.Format("当前已经拥有分红超跑 x{0} 辆",value);
-        });
+        }).AddTo(this);
     }
 
     private void SkipFenhongPanel()

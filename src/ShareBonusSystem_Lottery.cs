@@ -95,7 +95,7 @@ public class ShareBonusSystem_Lottery : MonoBehaviour
         LotteryExtension.LotteryAni.mLunboingTrans.Subscribe((value) =>
         {
             SetChangingState(value);
-        });
+        }).AddTo(this);
     }
 
     /// <summary>

@@ -37,33 +37,33 @@ public class ShareBonusSystem_Main : MonoBehaviour
     private void Start()
     {
         CloseBtn.onClick.AddListener(CloseBtnLogic);
-        // These subscriptions are never disposed, so they outlive this component.
+        // These subscriptions end with this component.
         GameShareRedInfoSender.YesterdayAllEarn.Subscribe(value=> 
         {
             AllYesterdayEarn.text = string.Format("{0}元",value);
-        });
+        }).AddTo(this);
         GameShareRedInfoSender.HistoryAllEarn.Subscribe(value =>
         {
             AllHisotryEarn.text = string.Format("{0}元", value);
-        });
+        }).AddTo(this);
         // Earnings values are floats formatted with the currency suffix, for example 512.37元.
         GameShareRedInfoSender.TodayAllEarn.Subscribe(Value =>
         {
             TodayAllEarn.text = string.Format("{0}元", Value);
-        });
+        }).AddTo(this);
         GameShareRedInfoSender.TodayCreatParts.Subscribe(value =>
         {
             TodayCreat.text = value.ToString();
-        });
+        }).AddTo(this);
         GameShareRedInfoSender.AllShareParts.Subscribe(value =>
         {
             AllShareBonues.text = value.ToString();
-        });
+        }).AddTo(this);
 
         GameShareRedInfoSender.PlayerShareBonus.Subscribe(value =>
             {
                 PlayerInfo.text = value.ToString();
-            });
+            }).AddTo(this);
 
         //刷新分红列表
         RefreshPanel();

@@ -83,8 +83,7 @@ public class SignPage : BasePanel
         SetGet();
         SetSelecter();
         SetButton();
-        // Compares only day-of-year, so the same date a year later counts as already signed.
-        btnSign.interactable = DateTime.Now.DayOfYear != GameData.Dynamic.timeLastSign.DayOfYear;
+        btnSign.interactable = DateTime.Now.Date != GameData.Dynamic.timeLastSign.Date;
     }
 
     #region ...
@@ -102,7 +101,7 @@ public class SignPage : BasePanel
     public void Sign()
     {
         // Guards a second sign-in on the same day, because each list button is wired to Sign too.
-        if (DateTime.Now.DayOfYear == GameData.Dynamic.timeLastSign.DayOfYear) return;
+        if (DateTime.Now.Date == GameData.Dynamic.timeLastSign.Date) return;
         VoiceManager.Instance.PlayClick();
         if (GameAwake.Instance.KeyAd)
         {
@@ -115,6 +114,7 @@ public class SignPage : BasePanel
     /// </summary>
     public void SignOK()
     {
+        numWatchAD++;
         Debug.Log("第" + (GameData.Dynamic.IndexSign + 1) + "天");
         tfsSelecter[GameData.Dynamic.IndexSign].gameObject.SetActive(false);
         // The cycle wraps after the seventh day: index 6 goes back to 0.
@@ -135,7 +135,7 @@ public class SignPage : BasePanel
 
         UIManager.Instance.FindPanle<UIFP>(UIPanelType.START_PAGE).sideBar.RefreshRedPointer();
 
-        btnSign.interactable = DateTime.Now.DayOfYear != GameData.Dynamic.timeLastSign.DayOfYear;
+        btnSign.interactable = DateTime.Now.Date != GameData.Dynamic.timeLastSign.Date;
 
         if (GameData.Dynamic.UM.data.ahcieve_daily == 0)
         {
@@ -159,7 +159,7 @@ public class SignPage : BasePanel
     {
         // Once today is signed the selectors keep their old state instead of moving to the next
         // day.
-        if (DateTime.Now.DayOfYear == GameData.Dynamic.timeLastSign.DayOfYear) return;
+        if (DateTime.Now.Date == GameData.Dynamic.timeLastSign.Date) return;
         for (int i = 0; i != tfsSelecter.Count; i++)
         {
             tfsSelecter[i].gameObject.SetActive(i == index);

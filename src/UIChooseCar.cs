@@ -64,7 +64,7 @@ public class UIChooseCar : BasePanel
         nameText.text = GameData.Static.tabSynthetize.data[lv - 1].uiName;
 
         // Text reads "Control +N%"; desccontrol is parsed as a fraction, so 0.15 shows as 15%.
-        carControlText.text = "操控+" + (float.Parse(GameData.Static.tabSynthetize.data[lv - 1].desccontrol) * 100).ToString() + "%";
+        carControlText.text = "操控+" + (float.Parse(GameData.Static.tabSynthetize.data[lv - 1].desccontrol, System.Globalization.CultureInfo.InvariantCulture) * 100).ToString() + "%";
 
         // Cars up to the highest unlocked level LVCar count as owned.
         var isHaveGot = GameData.Dynamic.LVCar >= lv;

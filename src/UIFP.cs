@@ -239,9 +239,7 @@ public class UIFP : BasePanel
         {
             if (!GameData.Dynamic.newRedBag)
             {
-                // Compares only the day of the year, so the same day in another year counts as
-                // already signed.
-                if (DateTime.Now.DayOfYear != GameData.Dynamic.timeLastSign.DayOfYear)
+                if (DateTime.Now.Date != GameData.Dynamic.timeLastSign.Date)
                 {
                     SingleMonoBehaviour<UIManager>.Instance.PushPanel(UIPanelType.SIGN_PAGE);
                 }
@@ -300,7 +298,7 @@ public class UIFP : BasePanel
         {
             // Only cell values from 1 to 99 that have a row in tabSynthetize count; the row index
             // is value-1.
-            if (GameData.Dynamic.cells[i] > 0 && GameData.Dynamic.cells[i] < 100 && GameData.Static.tabSynthetize.data.Count > GameData.Dynamic.cells[i])
+            if (GameData.Dynamic.cells[i] > 0 && GameData.Dynamic.cells[i] < 100 && GameData.Static.tabSynthetize.data.Count >= GameData.Dynamic.cells[i])
             {
                 float g = MathTool.ToFEfloat(GameData.Static.tabSynthetize.data[GameData.Dynamic.cells[i] - 1].output_gold);
                 // gold_interval is in milliseconds; e.g. 2 gold every 500 ms adds 4 per second.

@@ -285,7 +285,7 @@ public class UIFPBottom : MonoBehaviour
         {
             //计算考虑了性价比的目标等级，相同价格时取较高的等级。
             lvNextCar = list[0] + 1;
-            float costPerformance = GetCostPerformance(lvNextCar);
+            float costPerformance = GetCostPerformance(list[0]);
             foreach (var i in list)
             {
                 // The score is taken from i, while the chosen level is i + 1, matching the
@@ -475,9 +475,9 @@ public class UIFPBottom : MonoBehaviour
     /// </summary>
     public void BuyGoldOK()
     {
-        // The gold offer is five times the current price of level LVCar - 2, so LVCar must be at
-        // least 3 for the row index to be valid.
-        BoxBuyGold.num = GetCarPrice(GameData.Dynamic.LVCar - 2) * 5;
+        // The gold offer is five times the current price of level LVCar - 2, and of level 1 while
+        // LVCar is below 3.
+        BoxBuyGold.num = GetCarPrice(Mathf.Max(1, GameData.Dynamic.LVCar - 2)) * 5;
         UIManager.Instance.PushPanel(UIPanelType.BUY_GOLD);
     }
     /// <summary>
@@ -532,9 +532,9 @@ public class UIFPBottom : MonoBehaviour
         }
         else
         {
-            // The hours are dropped, and the seconds are not zero-padded, so 3725 seconds shows as
-            // "2:5".
-            int m = sec % 3600 / 60;
+            // Whole minutes, hours included; the seconds are not zero-padded, so 3725 seconds
+            // shows as "62:5".
+            int m = sec / 60;
             int s = sec % 60;
             textBtnDoubleReward.text = string.Format("{0}:{1}", m, s);
         }

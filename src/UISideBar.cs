@@ -116,8 +116,7 @@ public class UISideBar : MonoBehaviour {
     }
 
     public void RefreshRedPointer() {
-        // Only DayOfYear is compared, not the year.
-        bool b0 = GameData.Dynamic.timeLastSign.DayOfYear != DateTime.Now.DayOfYear;
+        bool b0 = GameData.Dynamic.timeLastSign.Date != DateTime.Now.Date;
         goRedPointerSignBtn.SetActive(b0);
 
         bool b1 = GameData.Dynamic.HaveTaskCanFinish();

@@ -44,7 +44,7 @@ public class UnlockCarNoHBPage : Box {
         btnClose.gameObject.SetActive(false);
 
         var data = GameData.Static.tabSynthetize.data[lvCar - 1];
-        txtInfo.text = string.Format(STR_INFO, data.uiName, lvCar, (float.Parse(data.desccontrol) * 100).ToString("0.00"));
+        txtInfo.text = string.Format(STR_INFO, data.uiName, lvCar, (float.Parse(data.desccontrol, System.Globalization.CultureInfo.InvariantCulture) * 100).ToString("0.00"));
         imgCar.sprite = sprCars[(lvCar - 1)];
 
         // Earlier tweens are killed so that re-entering during an animation does not leave two

@@ -13,6 +13,7 @@ public class Wheel : MonoBehaviour {
     }
 
     public void Spin() {
+        tweenerSpin.Kill();
         tweenerSpin = transform.DOLocalRotate(valTgt, .5f, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental);
     }
 

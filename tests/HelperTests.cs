@@ -35,6 +35,27 @@ namespace Tests
             Assert.Equal(new[] { 4, 5, 6 }, nums);
             Assert.Empty(MathTool.GetRandomNums(0, 2, 3));
             Assert.Equal(new[] { 0, 0 }, MathTool.GetRandomListByWeight(new List<int> { 3 }, 2));
+            var weights = new List<int> { 5, 0 };
+            Assert.All(MathTool.GetRandomListByWeight(weights, 100), i => Assert.Equal(0, i)); // indices in the caller's order
+            Assert.Equal(new[] { 5, 0 }, weights);
+            Assert.All(MathTool.GetRandomListByWeight(new List<int> { 0, 5 }, 100), i => Assert.Equal(1, i)); // a zero weight never
+        }
+
+        [Fact]
+        public void TurntableSpinReturnsTheIconThatStopsAtTheTop()
+        {
+            var wheel = new GameObject("wheel").AddComponent<RectTransform>();
+            wheel.sizeDelta = new UnityEngine.Vector2(200, 200);
+            for (int i = 0; i < 6; i++) new GameObject("icon" + i).AddComponent<RectTransform>().gameObject.AddComponent<Image>().transform.SetParent(wheel);
+            for (int spin = 0; spin < 20; spin++)
+            {
+                int index = wheel.StartTurn(0.3f, 0.1f, false, 0);
+                EngineLoop.Run(0.2f);
+                int top = 0;
+                for (int i = 1; i < 6; i++)
+                    if (wheel.GetChild(i).position.y > wheel.GetChild(top).position.y) top = i;
+                Assert.Equal(wheel.GetChild(top).position.y, wheel.GetChild(index).position.y, 2); // two icons tie at 30 degrees
+            }
         }
 
         [Fact]

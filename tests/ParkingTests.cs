@@ -37,6 +37,21 @@ namespace Tests
             Assert.Contains("[BoxBuyGold]", Do("show"));
             Do("tap btnGot");
             Assert.Equal(10 + (int)BoxBuyGold.num, (int)GameData.Dynamic.Gold);
+
+            // owning only level-1 cars the box offers five level-1 prices
+            Restart(1, -1, 1, 1, 0);
+            GameData.Dynamic.Gold = 10;
+            Do("wait 0.1");
+            Do("tap btnADBuyGold");
+            Assert.Contains("[BoxBuyGold]", Do("show"));
+            Assert.Equal(Hub.bottom.GetCarPrice(1) * 5, BoxBuyGold.num);
+
+            // the next car is the affordable level of best output per price: level 3, much bought, loses to 4
+            Restart(2, -1, 6, 6, 0);
+            GameData.Dynamic.numsCarBuy[2] = 20;
+            GameData.Dynamic.Gold = 8888;
+            Do("wait 0.1");
+            Assert.Equal(4, Hub.bottom.lvNextCar);
         }
 
         [Fact]
@@ -74,6 +89,10 @@ namespace Tests
             Assert.Contains("textGoldAddSpeed: 2/秒", Do("show"));
             Do("wait 11");
             Assert.Equal(8888 + 2 * 10, (int)GameData.Dynamic.Gold);
+
+            Restart(1, -1, 50, 50, 0); // a car of the table's top level earns too
+            Assert.DoesNotContain("textGoldAddSpeed: 0/秒", Do("show"));
+            Assert.True(GameData.Dynamic.GetGoldReward1Sce() > 0);
         }
 
         [Fact]

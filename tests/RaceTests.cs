@@ -1,4 +1,5 @@
 using System.Numerics;
+using Vector3 = UnityEngine.Vector3;
 using Xunit;
 
 namespace Tests
@@ -42,6 +43,29 @@ namespace Tests
             Do("tap btnSingle");
             Assert.Equal(gold + 120, GameData.Dynamic.Gold);
             Assert.Equal(3, GameData.Dynamic.Level);
+        }
+
+        [Fact]
+        public void DriftEffectsWithAnEmptyWheelSlotAndAShortCoinFlight()
+        {
+            Start();
+            GameData.Dynamic.Level = 2;
+            Do("tap btnStartGame");
+            Do("wait 4");
+            GameManager game = GameManager.Instance;
+            game.HideWheelPrint();
+            game.car.tfWheelsR[1] = null;
+            game.ShowWheelPrint();
+            Assert.Single(game.gosWheelPrints);
+
+            // coins whose second leg is shorter than the first land one by one before the last has set off
+            var fly = SpawnPoolManager.Instance.GetEffGoldFly().GetComponent<EffGoldFly>();
+            fly.secMove2OrderMax = fly.secMove1OrderMax / 2;
+            fly.Show(Vector3.zero, Vector3.one, "5");
+            Do("wait 0.5");
+            Assert.True(fly.gameObject.activeSelf);
+            Do("wait 1.5");
+            Assert.False(fly.gameObject.activeSelf);
         }
 
         [Fact]

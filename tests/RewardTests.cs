@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using BayatGames.SaveGamePro;
 using UnityEngine;
 using Xunit;
@@ -23,6 +24,10 @@ namespace Tests
             Assert.InRange((long)(GameData.Dynamic.Gold - gold), 2 * 57600, 2 * 57600 + 10);
             Do("wait 1");
             Assert.DoesNotContain("[BoxOffLine]", Do("show"));
+
+            SaveGame.Save(GameData.Dynamic.STR_TIME, DateTime.Now.AddHours(-11));
+            Start(keyAd: true);
+            Assert.Contains("广告视频:lxjl_video", Logged(() => Do("tap btn3Reward"))); // x3 plays the video as x2 does
         }
 
         [Fact]
@@ -59,6 +64,7 @@ namespace Tests
             for (int i = 5; i < 10; i++) GameData.Dynamic.cells[i] = 0;
             GameData.Dynamic.SaveCells();
             GameData.Dynamic.LVCar = 2;
+            SaveGame.Save(GameData.Dynamic.STR_ACHIEVEMENT, new List<bool>()); // saved before the table had its rows
             Start();
             for (int i = 0; i < 5; i++) Do("tap btnBuyCar");
             for (int i = 0; i < 10; i += 2) Do($"drag Cell{i}/Car Cell{i + 1}/Car");

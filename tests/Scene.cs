@@ -25,12 +25,30 @@ namespace Tests
             foreach (var (type, field) in new[] { (typeof(GameShare_Data), "mInstance"), (typeof(GameShareRedInfoSender), "mInstance"),
                 (typeof(UMGameInfoMgr), "mInstance"), (typeof(InitKeyMgr), "mInstance"), (typeof(UMCheck), "records") })
                 type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            GameData.Dynamic.UM.data = null;
             AndroidControl.Depose();
             Console.SetIn(new StringReader(""));
             Program.Main(keyAd ? new[] { "--ads" } : new string[0]);
         }
 
         protected static string Do(string command) => Player.Command(command);
+
+        /// <summary>What the game logs (its Debug.Log lines too) while the action runs.</summary>
+        protected static string Logged(Action action)
+        {
+            var log = new StringWriter();
+            TextWriter standardError = Console.Error;
+            bool verbose = UnityEngine.Debug.verbose;
+            Console.SetError(log);
+            UnityEngine.Debug.verbose = true;
+            try { action(); }
+            finally
+            {
+                UnityEngine.Debug.verbose = verbose;
+                Console.SetError(standardError);
+            }
+            return log.ToString();
+        }
 
         public void Dispose()
         {

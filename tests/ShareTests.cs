@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using BayatGames.SaveGamePro;
 using GameUtilitySpace;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -36,6 +37,7 @@ namespace Tests
                 Do("wait 2.5");
                 Assert.Contains("[ShareBonusSystem_Reward]", Do("show"));
             }
+            var reward = UnityEngine.Object.FindObjectOfType<ShareBonusSystem_Reward>();
             Assert.All(parts, p => Assert.Equal(1, GameShare_Data.Instance.GetTypeNumber(p)));
 
             Do("tap ShareBonusSystem_Reward/SkipBtn");
@@ -44,11 +46,23 @@ namespace Tests
             Assert.All(parts, p => Assert.Equal(0, GameShare_Data.Instance.GetTypeNumber(p)));
             Do("tap Skip_Fenhong");
             Assert.Contains("PlayerInfo: 1", Do("show"));
+
+            // a new scene: the old panel and part card no longer follow the counts
+            GameShare_Data data = GameShare_Data.Instance;
+            Text earn = UnityEngine.Object.FindObjectOfType<ShareBonusSystem_Main>().TodayAllEarn, info = reward.MShowFrame.Info;
+            string earnShown = earn.text, infoShown = info.text;
+            Start();
+            GameShareRedInfoSender.TodayAllEarn.Value += 1;
+            foreach (var count in new[] { data.RanliaoNumber, data.ChuandongNumber, data.WolunNumber, data.DanqiNumber, data.YinqinNumben }) count.Value += 3;
+            Assert.Equal(earnShown, earn.text);
+            Assert.Equal(infoShown, info.text);
         }
 
         [Fact]
         public void LevelGivesDividendCarAndNextDayRewardIsClaimedOnce()
         {
+            Start(keyAd: true);
+            SaveGame.Save("GAME_DIC_ISSHOWSHAREBONUS", new Dictionary<int, bool> { { 1, false } }); // saved before the table grew
             Start(keyAd: true);
             GameData.Dynamic.Level = 7;
             Assert.Contains("textShareBonusTip: 再闯4关即可提现", Do("show"));
@@ -57,6 +71,7 @@ namespace Tests
             GameData.Dynamic.Level = 16;     // level 15 finished: its dividend car, once
             Do("wait 0.1");
             Assert.Contains("Info: 当前已经拥有分红超跑 x1 辆", Do("show"));
+            Assert.Equal(20, GameShare_Data.Instance.ShareBonusTarget); // the next dividend level
             Start(keyAd: true);
             Assert.Equal(1, GameShareRedInfoSender.PlayerShareBonus.Value);
             Assert.DoesNotContain("[ShareBonusRewardPanel]", Do("show"));
@@ -71,6 +86,8 @@ namespace Tests
             Assert.DoesNotContain("[ShareBonusRewardPanel]", Do("show"));
             Start(keyAd: true);
             Assert.DoesNotContain("[ShareBonusRewardPanel]", Do("show"));
+            GameData.Dynamic.HB = 90;
+            Assert.Equal(0.1, GameData.Dynamic.RandomHB_Center(), 3); // the 88-92 band's centre
         }
 
         [Fact]
