@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using BayatGames.SaveGamePro;
@@ -112,16 +111,9 @@ namespace Tests
         {
             // From level 2 every 2nd level_up request; the store's interstitial at level 3 and every 2nd level after.
             Environment.SetEnvironmentVariable("GAME_AD_SWITCHES", "level_up=2,2;half_shop=3,2");
-            var log = new StringWriter();
-            TextWriter standardError = Console.Error;
-            bool verbose = Debug.verbose;
-            Console.SetError(log);
-            Debug.verbose = true;
             try
             {
-                Start(keyAd: true);
-                Do("wait 2");
-                Assert.Contains("插页id:level_up---开启关卡:2---播放间隔:2", log.ToString());
+                Assert.Contains("插页id:level_up---开启关卡:2---播放间隔:2", Logged(() => { Start(keyAd: true); Do("wait 2"); }));
                 int shown = 0;
                 AdControl.Instance.ShowIntAd("level_up", () => shown++);
                 Assert.Equal(0, shown);
@@ -135,19 +127,13 @@ namespace Tests
                 foreach (var level in new[] { 2, 3, 4, 5 })
                 {
                     GameData.Dynamic.Level = level;
-                    int seen = log.ToString().Length;
-                    Do("tap btnStore");
-                    Do("tap btnClose");
-                    Do("wait 1");
-                    if (log.ToString().Substring(seen).Contains("CallAndroidFunc showIntAd half_shop")) shownAt.Add(level);
+                    if (Logged(() => { Do("tap btnStore"); Do("tap btnClose"); Do("wait 1"); }).Contains("CallAndroidFunc showIntAd half_shop")) shownAt.Add(level);
                 }
                 Assert.Equal(new[] { 3, 5 }, shownAt);
             }
             finally
             {
                 Environment.SetEnvironmentVariable("GAME_AD_SWITCHES", null);
-                Debug.verbose = verbose;
-                Console.SetError(standardError);
             }
         }
     }
